@@ -249,7 +249,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
            string SectNO, string[] BillList, int BillTypeID)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select * from T_AttrBillEntity where SectNo='");
+            strSql.Append("select * from T_AttrBill where SectNo='");
             strSql.Append(QuoteSafe(SectNO));
             strSql.Append("' and StdItemCode in ");
             StringBuilder strTmp = new StringBuilder();
@@ -1622,13 +1622,13 @@ namespace Obvotra.RoadPay.Service.AttributesService
             result = tmpResult;
             if (prjProp != null)
             {
-                if (prjProp.DesignPricePer.Trim() != null)
+                if (prjProp.DesignPricePer.Trim() != "")
                     result[0] = decimal.Parse(prjProp.DesignPricePer);
-                if (prjProp.BargainPricePer.Trim() != null)
+                if (prjProp.BargainPricePer.Trim() != "")
                     result[1] = decimal.Parse(prjProp.BargainPricePer);
-                if (prjProp.ChangePricePer.Trim() != null)
+                if (prjProp.ChangePricePer.Trim() != "")
                     result[2] = decimal.Parse(prjProp.ChangePricePer);
-                if (prjProp.AbandonPricePer.Trim() != null)
+                if (prjProp.AbandonPricePer.Trim() != "")
                     result[3] = decimal.Parse(prjProp.AbandonPricePer);
             }
             return result;
