@@ -1526,7 +1526,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 strSql.Remove(0, strSql.Length);
             }
 
-            if (!initOption.IsPayAccount && !initOption.IsCompBill && initOption.IsPayCert)
+            if (!initOption.IsPayAccount && !initOption.IsCompBill && initOption.IsPayCertRule)
             {
                 strSql.Append("delete from T_MPayAMTRule ");
                 strSql.Append(sectCompSql);
@@ -2489,7 +2489,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             }
             if (!hasFuncID && !SysTool.IsNullString(funcName))
             {
-                tmpBuffer.Append("select FuncID from T_SysAppFunc where where CnName like '%{2}%'");
+                tmpBuffer.Append("select FuncID from T_SysAppFunc where CnName like '%{2}%'");
                 sql = string.Format(tmpBuffer.ToString(), reals);
                 tmpBuffer.Remove(0, tmpBuffer.Length);
                 dt = ClassDataFiller.GetInstance().GetDataTableBySql(sysSet, sql);
@@ -3027,7 +3027,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             strSql.Append("select BillItemNo,OrginQuantity,BargainQuantity,AdditionalQuantity ");
             strSql.Append("from T_EditBillInfo where BillItemNo = {0} and EditID = ");
             strSql.Append("(");
-            strSql.Append("select Top 1 EditID  from T_EditBillInfo where ApprovedDate = ");
+            strSql.Append("select Top 1 EditID  from T_EditBillInfo where BillItemNo = {0} and ApprovedDate = ");
             strSql.Append("(");
             strSql.Append("select Max(ApprovedDate) from T_EditBillInfo where BillItemNo = {0} ");
             strSql.Append(")");
