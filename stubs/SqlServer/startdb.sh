@@ -16,5 +16,5 @@ if ! as_pg "$BIN/pg_ctl -D $DATA status" >/dev/null 2>&1; then
     as_pg "$BIN/pg_ctl -D $DATA -o '-p $PORT -k /tmp' -l $DATA/server.log -w start" >/dev/null
 fi
 PSQL="psql -q -h /tmp -p $PORT -U postgres -v ON_ERROR_STOP=1"
-$PSQL -d postgres -c "drop database if exists roadpay" -c "create database roadpay"
+$PSQL -d postgres -c "set client_min_messages = warning" -c "drop database if exists roadpay" -c "create database roadpay"
 $PSQL -d roadpay -f src/Schema.sql
