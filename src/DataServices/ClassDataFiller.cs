@@ -69,8 +69,11 @@ namespace Obvotra.Services.DataServices
             BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase;
             FieldInfo field = target.GetType().GetField(name, flags);
             if (field != null)
+            {
                 field.SetValue(target, Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
-            PropertyInfo property = field == null ? target.GetType().GetProperty(name, flags) : null;
+                return;
+            }
+            PropertyInfo property = target.GetType().GetProperty(name, flags);
             if (property != null && property.CanWrite)
                 property.SetValue(target, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture), null);
         }
