@@ -3078,7 +3078,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             string readStatus = null;
             DataRow tmpRow;
             Obvotra.RoadPay.Entitys.AttributeEntitys.T_EditBillInfoEntity tmpInfo;
-            string approvedDate = DateTime.Now.ToString("yyyy-MM-dd hh:mm");
+            string approvedDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm");
             ArrayList entitys = new ArrayList();
             ArrayList clearSql = new ArrayList();
             for (int i = 0; i < dt.Rows.Count; i++)
