@@ -440,6 +440,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             catch (Exception ex)
             {
                 HandleException(ex, false);
+                return null;
             }
             finally
             {
@@ -1090,9 +1091,9 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 strSql.Append(")");
                 strSql.Append(")");
             }
-            else if (billItemNos != null)
+            if (billItemNos != null)
             {
-                strSql.Append("Where BillItemNo In(");
+                strSql.Append(strSql.Length == 0 ? "Where BillItemNo In(" : " Or BillItemNo In(");
                 int iCount = billItemNos.Length;
                 for (int i = 0; i < iCount; i++)
                 {
@@ -1604,7 +1605,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
         public int GetAMTPrecision(string setName)
         {
             T_PrjPayPropEntity prjProp = GetPrjPayPropEntity(setName);
-            if (prjProp == null || prjProp.AMTPrecision.Trim() == "")
+            if (prjProp == null || string.IsNullOrWhiteSpace(prjProp.AMTPrecision))
                 return 0;
             return int.Parse(prjProp.AMTPrecision);
         }
@@ -1622,13 +1623,13 @@ namespace Obvotra.RoadPay.Service.AttributesService
             result = tmpResult;
             if (prjProp != null)
             {
-                if (prjProp.DesignPricePer.Trim() != "")
+                if (!string.IsNullOrWhiteSpace(prjProp.DesignPricePer))
                     result[0] = decimal.Parse(prjProp.DesignPricePer);
-                if (prjProp.BargainPricePer.Trim() != "")
+                if (!string.IsNullOrWhiteSpace(prjProp.BargainPricePer))
                     result[1] = decimal.Parse(prjProp.BargainPricePer);
-                if (prjProp.ChangePricePer.Trim() != "")
+                if (!string.IsNullOrWhiteSpace(prjProp.ChangePricePer))
                     result[2] = decimal.Parse(prjProp.ChangePricePer);
-                if (prjProp.AbandonPricePer.Trim() != "")
+                if (!string.IsNullOrWhiteSpace(prjProp.AbandonPricePer))
                     result[3] = decimal.Parse(prjProp.AbandonPricePer);
             }
             return result;
@@ -2319,7 +2320,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             tmpBuffer.Append("where p.SectNo in(");
             for (int i = 0; i < reals.Length; i++)
             {
-                tmpBuffer.Append(reals[i]);
+                tmpBuffer.Append(QuoteLiteral(reals[i]));
                 tmpBuffer.Append(",");
             }
             tmpBuffer.Remove(tmpBuffer.Length - 1, 1);
@@ -2581,7 +2582,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             strSql.Append(" SectNo in(");
             for (int i = 0; i < sectNos.Length;i++)
             {
-                strSql.Append(sectNos[i]);
+                strSql.Append(QuoteLiteral(sectNos[i]));
                 strSql.Append(",");
             }
             strSql.Remove(strSql.Length - 1, 1);
@@ -2660,6 +2661,8 @@ namespace Obvotra.RoadPay.Service.AttributesService
             strSql.Append("'");
             dt = ClassDataFiller.GetInstance().GetDataTableBySql(sysSet ,strSql.ToString());
             strSql.Remove(0, strSql.Length);
+            if (dt == null)
+                return null;
             string[] grpIDs = new string[dt.Rows.Count];
             for (int i = 0; i < dt.Rows.Count; i++)
                 grpIDs[i] = dt.Rows[i]["GrpID"].ToString();

@@ -108,6 +108,7 @@ namespace AttributesService.Tests
             Assert.False(manager.CanDeletePartBill(Set, null, new[] { "B1061" }));
             Assert.False(manager.CanDeletePartBill(Set, new[] { "P1062" }, null));
             Assert.True(manager.CanDeletePartBill(Set, new[] { "P1063" }, null));
+            Assert.False(manager.CanDeletePartBill(Set, new[] { "P1063" }, new[] { "B1061" }));
             Assert.True(manager.IsComp(Set, "1061", new[] { "B1061", "B1063" }));
             Assert.False(manager.IsComp(Set, "1061", new[] { "B1062" }));
         }
@@ -205,6 +206,9 @@ namespace AttributesService.Tests
             Assert.True(manager.GetIsSumAMT(Set));
             Assert.Equal(2, manager.GetAMTPrecision(Set));
             Assert.Equal("3", Assert.Single(manager.GetQuantityPrecisions(Set)).QuantityPrecision);
+            Assert.True(manager.SavePrjPayProp(new DataEntityBase[] { new T_PrjPayPropEntity { EditMode = EditMode.Created } }, Set));
+            Assert.Equal(new decimal[] { 1, 1, 1, 1 }, manager.GetQuantityPricePer(Set));
+            Assert.Equal(0, manager.GetAMTPrecision(Set));
         }
 
         [Fact]
