@@ -460,7 +460,6 @@ namespace Obvotra.RoadPay.Service.AttributesService
             else
             {
                 T_StandardBillEntity standBill = null;
-                Hashtable hashlist = new Hashtable();
                 DataEntityBase[] entitys = DataEntityManageMain.GetInstance().GetAll(
                    typeof(T_StandardBillEntity), setName);
                 if (entitys == null)
@@ -485,7 +484,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                     rets = null;
             }
 
-            System.GC.Collect();
+            GC.Collect();
             return rets;
         }
 
@@ -566,9 +565,8 @@ namespace Obvotra.RoadPay.Service.AttributesService
         /// <param name="setName">连接集合名称</param>
         public byte[] GetPartBill(string setName,string sectNo)
         {
-            string[] tmpBuffer = 
+            string[] reals = 
                 new string[3]{QuoteLiteral(sectNo),AltConst.csFinishedStatus,AltConst.csAltFinishedStatus};
-            string[] reals = tmpBuffer;
 
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select b.SectNo,b.PartNo,b.BillItemNo,");
@@ -597,7 +595,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
 
             object[] billList =ClassDataFiller.GetInstance().GetDataBySql(
                  setName,
-                typeof(Obvotra.RoadPay.Entitys.AttributeEntitys.AttrPartBillEntity), sql);
+                typeof(AttrPartBillEntity), sql);
             if (billList == null)
                 return null;
 
@@ -740,7 +738,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                     billListEnumerator.Reset();
                     while (billListEnumerator.MoveNext())
                     {
-                        tmpBuffer.Append(QuoteLiteral(billListEnumerator.Key as string));
+                        tmpBuffer.Append(QuoteLiteral(billListEnumerator.Key));
                         tmpBuffer.Append(",");
                     }
                     tmpBuffer.Remove(tmpBuffer.Length - 1, 1);
@@ -766,7 +764,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                             tmpBuffer.Append("PartName,OrginQuantity,BargainQuantity, ");
                             tmpBuffer.Append("AdditionalQuantity,Remarks  ");
                             tmpBuffer.Append("from T_AttrBill where BillItemNo = ");
-                            tmpBuffer.Append(QuoteLiteral(billListEnumerator.Key as string));
+                            tmpBuffer.Append(QuoteLiteral(billListEnumerator.Key));
                             sqlList.Add(tmpBuffer.ToString());
                             tmpBuffer.Remove(0, tmpBuffer.Length);
                         }
@@ -820,8 +818,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
         {
             string sql = "Select SectID,SectName From T_AttrBidSect Where SectID In" +
                 "(Select SectNo From T_SysUserSect Where UserId='" + QuoteSafe(sUserID) + "')";
-            string[][] ret = CommonManage.GetNeedData(sql, sysSetName);
-            return ret;
+            return CommonManage.GetNeedData(sql, sysSetName);
         }
 
         /// <summary>
@@ -956,7 +953,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             strSql.Append("Order By s.orderNo");
             object[] infos =ClassDataFiller.GetInstance().GetDataBySql(
                  setName,
-                typeof(Obvotra.RoadPay.Entitys.AttributeEntitys.SysPrjListPrice), strSql.ToString());
+                typeof(SysPrjListPrice), strSql.ToString());
             return DataZipper.GetInstance().ConvertObj2Byte(infos);
         }
 
@@ -1618,9 +1615,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
         public decimal[] GetQuantityPricePer(string setName)
         {
             T_PrjPayPropEntity prjProp = GetPrjPayPropEntity(setName);
-            decimal[] result;
-            decimal[] tmpResult = new decimal[4] { 1, 1, 1, 1 };
-            result = tmpResult;
+            decimal[] result = new decimal[4] { 1, 1, 1, 1 };
             if (prjProp != null)
             {
                 if (!string.IsNullOrWhiteSpace(prjProp.DesignPricePer))
@@ -2013,9 +2008,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
 
         public bool ClearBillValidInfo(string setName)
         {
-            string[] clearSql;
-            string[] clearBaseSql = new string[1]{"delete from T_BillValidInfo"};
-            clearSql = clearBaseSql;
+            string[] clearSql = new string[1]{"delete from T_BillValidInfo"};
             return DataEntityManageMain.GetInstance().Update(
                 null, clearSql, null, setName);
         }
@@ -2193,8 +2186,8 @@ namespace Obvotra.RoadPay.Service.AttributesService
             {
                 DataRow nRow = dt.Rows[i];
                 decimal calPer = 0.0m;
-                decimal itemPrice = calPer;
-                decimal orginQuantity = calPer;
+                decimal itemPrice = 0.0m;
+                decimal orginQuantity = 0.0m;
                 string listNo = nRow["ListNo"].ToString();
                 if (!SysTool.IsNull(nRow["CalPer"]))
                     calPer = (decimal)nRow["CalPer"];
@@ -2396,9 +2389,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             StringBuilder tmpBuffer = new StringBuilder();
             tmpBuffer .Append("delete from T_SupervisingInfo where SectID = ");
             tmpBuffer.Append(QuoteLiteral(entity.SectID));
-            string[] sql ;
-            string[] sqlBase = new string[]{tmpBuffer.ToString()};
-            sql = sqlBase;
+            string[] sql = new string[]{tmpBuffer.ToString()};
             tmpBuffer.Remove(0, tmpBuffer.Length);
             DataEntityBase[] entitys = new DataEntityBase[1] { entity };
             return DataEntityManageMain.GetInstance().Update(entitys, sql, null, setName);
@@ -3080,7 +3071,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 return false;
             string readStatus = null;
             DataRow tmpRow;
-            Obvotra.RoadPay.Entitys.AttributeEntitys.T_EditBillInfoEntity tmpInfo;
+            T_EditBillInfoEntity tmpInfo;
             string approvedDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm");
             ArrayList entitys = new ArrayList();
             ArrayList clearSql = new ArrayList();
@@ -3096,7 +3087,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 {
                     continue;
                 }
-                tmpInfo = new Obvotra.RoadPay.Entitys.AttributeEntitys.T_EditBillInfoEntity() ;
+                tmpInfo = new T_EditBillInfoEntity() ;
                 tmpInfo.BillItemNo = tmpRow["BillItemNo"].ToString();
                 tmpInfo.ListNo = tmpRow["ListNo"].ToString() ;
                 tmpInfo.SectNo = sectNo;
@@ -3140,7 +3131,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             strSql.Append(" where BillItemNo in(");
             for (int i = 0; i < entitys.Count; i++)
             {
-                tmpInfo = entitys[i] as Obvotra.RoadPay.Entitys.AttributeEntitys.T_EditBillInfoEntity ;
+                tmpInfo = entitys[i] as T_EditBillInfoEntity ;
                 tmpInfo.EditID = nos[i].ToString() ;
                 strSql.Append(QuoteLiteral(tmpInfo.BillItemNo));
                 strSql.Append(",");
@@ -3190,7 +3181,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
         public byte[] GetEditBillInfo(string setName, string billItemNo)
         {
              StringBuilder strSql = new StringBuilder();
-             strSql.Append(MakeSelectSql(typeof(Obvotra.RoadPay.Entitys.AttributeEntitys.T_EditBillInfoEntity)));
+             strSql.Append(MakeSelectSql(typeof(T_EditBillInfoEntity)));
              strSql.Append(" where BillItemNo = {0} ");
              strSql.Append("order by SessionCode,ApprovedDate ");
             string[] conNames = new string[] { QuoteLiteral(billItemNo) };
@@ -3199,11 +3190,11 @@ namespace Obvotra.RoadPay.Service.AttributesService
                  setName, sql);
             if (dt == null || dt.Rows.Count == 0)
                 return null;
-            Obvotra.RoadPay.Entitys.AttributeEntitys.T_EditBillInfoEntity[] editBills =
-                new Obvotra.RoadPay.Entitys.AttributeEntitys.T_EditBillInfoEntity[dt.Rows.Count];
+            T_EditBillInfoEntity[] editBills =
+                new T_EditBillInfoEntity[dt.Rows.Count];
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                editBills[i] = new Obvotra.RoadPay.Entitys.AttributeEntitys.T_EditBillInfoEntity();
+                editBills[i] = new T_EditBillInfoEntity();
                 editBills[i].FillData(dt.Rows[i]);
             }
             dt.Dispose();
@@ -3217,15 +3208,15 @@ namespace Obvotra.RoadPay.Service.AttributesService
         /// <param name="setName"></param>
         /// <param name="billItemNo"></param>
         /// <returns></returns>
-        public Obvotra.RoadPay.Entitys.AttributeEntitys.T_OrginBillInfoEntity GetOrginBill(string setName, string billItemNo)
+        public T_OrginBillInfoEntity GetOrginBill(string setName, string billItemNo)
         {
             string[] conNames = new string[] { "BillItemNo" };
             object[] conValues = new object[] { billItemNo };
             DataEntityBase[] results = DataEntityManageMain.GetInstance().GetWhere(
-                typeof(Obvotra.RoadPay.Entitys.AttributeEntitys.T_OrginBillInfoEntity), conNames, conValues,setName);
+                typeof(T_OrginBillInfoEntity), conNames, conValues,setName);
             if (results == null)
                 return null;
-            return results[0] as Obvotra.RoadPay.Entitys.AttributeEntitys.T_OrginBillInfoEntity; 
+            return results[0] as T_OrginBillInfoEntity; 
         }
 
         /// <summary>
@@ -3234,15 +3225,15 @@ namespace Obvotra.RoadPay.Service.AttributesService
         /// <param name="setName"></param>
         /// <param name="billItemNo"></param>
         /// <returns></returns>
-        public Obvotra.RoadPay.Entitys.AttributeEntitys.T_AttrBillEntity GetAttrBill(string setName,string billItemNo)
+        public T_AttrBillEntity GetAttrBill(string setName,string billItemNo)
         {
             string[] conNames = new string[] { "BillItemNo" };
             object[] conValues = new object[] { billItemNo };
             DataEntityBase[] results = DataEntityManageMain.GetInstance().GetWhere(
-                typeof(Obvotra.RoadPay.Entitys.AttributeEntitys.T_AttrBillEntity), conNames, conValues,setName);
+                typeof(T_AttrBillEntity), conNames, conValues,setName);
             if (results == null)
                 return null;
-            return results[0] as Obvotra.RoadPay.Entitys.AttributeEntitys.T_AttrBillEntity;
+            return results[0] as T_AttrBillEntity;
         }
         #endregion
     }
