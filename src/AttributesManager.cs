@@ -44,7 +44,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
         public const string csAltDeclare = "051101";
         public const string csAltAudit = "051102";
 
-        private string _defaultStr = "-";
+        private string codeSeparator = "-";
         private string wrapVer0Path = "\\04-06\\";
         private string wrapVer1Path = "\\07-09\\";
         private string wrapFile = "Interop.AutoCAD.dll";
@@ -917,7 +917,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
         /// <returns></returns>
         private string ComboCode(string sPre, string sCode)
         {
-            return sPre + this._defaultStr + sCode;
+            return sPre + this.codeSeparator + sCode;
         }
 
         /// <summary>
@@ -1102,11 +1102,11 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 strSql.Remove(strSql.Length - 1, 1);
                 strSql.Append(")");
             }
-            string tmpStrSql = strSql.ToString();
+            string whereSql = strSql.ToString();
             strSql.Remove(0, strSql.Length);
             bool bResult = true;
             strSql.Append("Select Count(*) From T_MidBookList ");
-            strSql.Append(tmpStrSql);
+            strSql.Append(whereSql);
             string[][] results = CommonManage.GetNeedData(strSql.ToString(),setName);
             strSql.Remove(0, strSql.Length);
             int iCounter = 0;
@@ -1116,7 +1116,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             if (bResult)
             {
                 strSql.Append("Select Count(*) From T_AltList  ");
-                strSql.Append(tmpStrSql);
+                strSql.Append(whereSql);
                 results = CommonManage.GetNeedData(strSql.ToString(),setName);
                 strSql.Remove(0, strSql.Length);
                 iCounter = 0;
@@ -1575,9 +1575,9 @@ namespace Obvotra.RoadPay.Service.AttributesService
             }
             if (sqlList.Count == 0)
                 return true;
-            string[] conflictSql = new string[sqlList.Count];
-            sqlList.CopyTo(conflictSql);
-         return DataEntityManageMain.GetInstance().Update(null,conflictSql,null, setName);
+            string[] clearSql = new string[sqlList.Count];
+            sqlList.CopyTo(clearSql);
+         return DataEntityManageMain.GetInstance().Update(null,clearSql,null, setName);
  
         }
         #endregion
@@ -2069,20 +2069,20 @@ namespace Obvotra.RoadPay.Service.AttributesService
         /// <returns></returns>
         public bool SaveAutoCalBill(string setName, string sectNo, DataEntityBase[] entitys)
         {
-            string[] tmp;
-            string[] clearSql = new string[1]{QuoteLiteral(sectNo)};
+            string[] clearSql;
+            string[] reals = new string[1]{QuoteLiteral(sectNo)};
             StringBuilder tmpBuffer = new StringBuilder();
             tmpBuffer.Append("delete from T_AutoCalBill where SectNo = {0} ");
-            tmp = new string[2] ;
-            tmp[0] = string.Format(tmpBuffer.ToString(), clearSql);
+            clearSql = new string[2] ;
+            clearSql[0] = string.Format(tmpBuffer.ToString(), reals);
 
             tmpBuffer.Remove(0, tmpBuffer.Length);
             tmpBuffer.Append("delete from T_ExcludeBill where SectNo = {0} ");
-            tmp[1] = string.Format(tmpBuffer.ToString(), clearSql);
+            clearSql[1] = string.Format(tmpBuffer.ToString(), reals);
             tmpBuffer.Remove(0, tmpBuffer.Length);
             bool result =
                 DataEntityManageMain.GetInstance().Update(
-                entitys, tmp, null, setName);
+                entitys, clearSql, null, setName);
             if (result)
                 result = UpdateAutoBillQuantity(setName, sectNo);
             return result;
@@ -2095,14 +2095,14 @@ namespace Obvotra.RoadPay.Service.AttributesService
         /// <returns></returns>
         public bool UpdateAutoBillQuantity(string setName, string sectNo)
         {
-            string[] clearSql = new string[1] { QuoteLiteral(sectNo) };
+            string[] reals = new string[1] { QuoteLiteral(sectNo) };
             StringBuilder tmpBuffer = new StringBuilder();
             tmpBuffer.Append("select a.ListNo,a.CalPer,p.ItemPrice,p.TempPrice ");
             tmpBuffer.Append("from T_AutoCalBill a ");
             tmpBuffer.Append("left join T_AttrBillPrice p ");
             tmpBuffer.Append("on p.ListNo = a.ListNo and p.SectNo = a.SectNo ");
             tmpBuffer.Append("where a.SectNo = {0}");
-            string sql = string.Format(tmpBuffer.ToString(), clearSql);
+            string sql = string.Format(tmpBuffer.ToString(), reals);
             tmpBuffer.Remove(0, tmpBuffer.Length);
             DataTable dt = ClassDataFiller.GetInstance().GetDataTableBySql(setName, sql);
             if (dt == null || dt.Rows.Count == 0)
@@ -2170,7 +2170,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
             tmpBuffer.Append("left join T_AttrBillPrice p ");
             tmpBuffer.Append("on p.ListNo = b.ListNo and p.SectNo = b.SectNo ");
             tmpBuffer.Append(") a ");
-            sql = string.Format(tmpBuffer.ToString(), clearSql);
+            sql = string.Format(tmpBuffer.ToString(), reals);
             tmpBuffer.Remove(0,tmpBuffer.Length);
             DataTable totalDt = ClassDataFiller.GetInstance().GetDataTableBySql(setName, sql);
             tmpBuffer.Remove(0, tmpBuffer.Length);
@@ -2255,9 +2255,9 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 typeof(T_ExcludeBillEntity), conNames, conValues,setName);
             if (results == null)
                 return null;
-            T_ExcludeBillEntity[] decludeBills = new T_ExcludeBillEntity[results.Length];
-             results.CopyTo(decludeBills,0);
-             return decludeBills;
+            T_ExcludeBillEntity[] excludeBills = new T_ExcludeBillEntity[results.Length];
+             results.CopyTo(excludeBills,0);
+             return excludeBills;
         }
         #region 获取标准材料合同数量
         public byte[] GetSysBillBySpecialityCode(string setName, string specialtyCode)
@@ -2416,7 +2416,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 setName, realSql);
             if (dt == null || dt.Rows.Count == 0)
                 return null;
-            Hashtable _bill = new Hashtable();
+            Hashtable billInfos = new Hashtable();
             ArrayList results = new ArrayList();
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -2424,9 +2424,9 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 string billItemNo = tmpRow["BillItemNo"].ToString();
                 string sessionCode = tmpRow["SessionCode"].ToString();
                 CompBillItemNoInfo tmpInfo;
-                if (_bill.Contains(billItemNo))
+                if (billInfos.Contains(billItemNo))
                 {
-                    tmpInfo = _bill[billItemNo] as CompBillItemNoInfo;
+                    tmpInfo = billInfos[billItemNo] as CompBillItemNoInfo;
                     tmpInfo.CompedSessionCode = tmpInfo.CompedSessionCode + "、" + sessionCode;
                 }
                 else
@@ -2434,7 +2434,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                     tmpInfo = new CompBillItemNoInfo();
                     tmpInfo.BillItemNo = billItemNo;
                     tmpInfo.CompedSessionCode = sessionCode;
-                    _bill.Add(billItemNo,tmpInfo);
+                    billInfos.Add(billItemNo,tmpInfo);
                     results.Add(tmpInfo);
                 }
             }
@@ -2542,8 +2542,8 @@ namespace Obvotra.RoadPay.Service.AttributesService
             strSql.Append("left join T_AttrBidSect s ");
             strSql.Append("on us.SectNo = s.SectID ");
             strSql.Append("where UserID = '{0}' ");
-            string[] sqls = new string[1] { QuoteSafe(userID) };
-            string sql = string.Format(strSql.ToString(),sqls);
+            string[] reals = new string[1] { QuoteSafe(userID) };
+            string sql = string.Format(strSql.ToString(),reals);
             strSql.Remove(0,strSql.Length);
            DataTable dt =  ClassDataFiller.GetInstance().GetDataTableBySql(sysSet, sql);
            string[] sectNos = null;
@@ -2582,7 +2582,6 @@ namespace Obvotra.RoadPay.Service.AttributesService
             strSql.Remove(0,strSql.Length);
             object[] dts = null;
             ArrayList results = new ArrayList();
-            string []reals = sqls;
             if (approvedAccount)
             {
                 reals = new string[2]{"7","9"};
@@ -3160,8 +3159,8 @@ namespace Obvotra.RoadPay.Service.AttributesService
             strSql.Append("select distinct BillItemNo ");
             strSql.Append("from T_EditBillInfo ");
             strSql.Append("where SectNo = {0} and ReadStatus = {1} ");
-            string []conNames = new string[]{QuoteLiteral(sectNo),QuoteLiteral(readStatus)};
-            string sql = string.Format(strSql.ToString(),conNames);
+            string []reals = new string[]{QuoteLiteral(sectNo),QuoteLiteral(readStatus)};
+            string sql = string.Format(strSql.ToString(),reals);
             DataTable dt = ClassDataFiller.GetInstance().GetDataTableBySql(
                  setName,sql);
             if (dt == null || dt.Rows.Count == 0)
@@ -3184,8 +3183,8 @@ namespace Obvotra.RoadPay.Service.AttributesService
              strSql.Append(MakeSelectSql(typeof(T_EditBillInfoEntity)));
              strSql.Append(" where BillItemNo = {0} ");
              strSql.Append("order by SessionCode,ApprovedDate ");
-            string[] conNames = new string[] { QuoteLiteral(billItemNo) };
-            string sql = string.Format(strSql.ToString(), conNames);
+            string[] reals = new string[] { QuoteLiteral(billItemNo) };
+            string sql = string.Format(strSql.ToString(), reals);
             DataTable dt = ClassDataFiller.GetInstance().GetDataTableBySql(
                  setName, sql);
             if (dt == null || dt.Rows.Count == 0)
