@@ -781,7 +781,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 "IsNull((select sum(Quantity) from T_QuantityClear where BillItemNo = b.BillItemNo),0) ");
             tmpBuffer.Append("from T_AttrBill b where SectNo = ");
             tmpBuffer.Append(QuoteLiteral(sectNo));
-            string[] fSql = new string[1] { tmpBuffer.ToString() };
+            string[] finallySql = new string[1] { tmpBuffer.ToString() };
             tmpBuffer.Remove(0, tmpBuffer.Length);
 
             #endregion
@@ -792,7 +792,7 @@ namespace Obvotra.RoadPay.Service.AttributesService
                 tSql = new string[sqlList.Count];
                 sqlList.CopyTo(tSql);
             }
-            return DataEntityManageMain.GetInstance().Update(entitys, tSql,fSql, setName);
+            return DataEntityManageMain.GetInstance().Update(entitys, tSql,finallySql, setName);
         }
 
         /// <summary>
